@@ -27,11 +27,12 @@ check help "$(tail -n 5 <<< "$got")" "-INI: Full path to the INI file to be mani
 -VALUE: Value of the key
 exit 0"
 
-printf '; settings\n[Main]\nName=Old\nSize=1\n\n[Other]\nKey=Value\n' > "$work/a.ini"
+ini=$(printf '; settings\n[Main]\nName=Old\nSize=1\n\n[Other]\nKey=Value')
+echo "$ini" > "$work/a.ini"
 got=$("$app" -INI:"$work/a.ini" -SECTION:Main -KEY:Name; echo "exit $?")
 check "wrong parameters" "$(tail -n 2 <<< "$got"; cat "$work/a.ini")" "Wrong parameters
 exit 1
-$(printf '; settings\n[Main]\nName=Old\nSize=1\n\n[Other]\nKey=Value')"
+$ini"
 
 # an existing key in another case, a key of a later section added to this one, a new section
 "$app" -INI:"$work/a.ini" -SECTION:main -KEY:NAME -VALUE:Demo > /dev/null
