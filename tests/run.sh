@@ -53,5 +53,9 @@ Id=7"
 check "missing file" "$(cat "$work/new.ini")" "[S]
 k=v"
 
+got=$("$app" -INI:"$work/none/a.ini" -SECTION:S -KEY:k -VALUE:v; echo "exit $?")
+check "unwritable file" "$(sed -n 3p <<< "$got"; tail -n 1 <<< "$got")" "Error while manipulating INI file!
+exit 1"
+
 echo "$passed passed, $failed failed"
 [ "$failed" -eq 0 ]

@@ -89,7 +89,10 @@ namespace IniFileManipulator
         }
         public static void IniWriteValue(string iniFile, string Section, string Key, string Value)
         {
-            WritePrivateProfileString(Section, Key, Value, iniFile);
+            if (WritePrivateProfileString(Section, Key, Value, iniFile) == 0)
+            {
+                throw new IOException("Could not write " + iniFile);
+            }
         }
     }
 }
