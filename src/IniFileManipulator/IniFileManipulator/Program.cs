@@ -72,7 +72,7 @@ namespace IniFileManipulator
                 {
                     IniWriteValue(Ini, Section, Key, Value);
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     Console.WriteLine("Error while manipulating INI file!");
                     Console.WriteLine(ex.Message);
